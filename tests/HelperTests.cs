@@ -8,15 +8,10 @@ namespace System.SOLLAVEX.HTML.Tests
     /// </summary>
     public class HelperTests
     {
-        private static HtmlNode Load(string html)
-        {
-            return ParserTests.Load(html);
-        }
-
         [Fact]
         public void CutsValuesOutOfRawMarkup()
         {
-            HtmlNode a = HtmlParseBase.FindByTag(Load("<a href=\"p.aspx?id=2#top\" onclick=\"window.open('w.aspx?x=1','_blank')\">go</a>"), "a");
+            HtmlNode a = HtmlParseBase.FindByTag(ParserTests.Load("<a href=\"p.aspx?id=2#top\" onclick=\"window.open('w.aspx?x=1','_blank')\">go</a>"), "a");
             string onclick = a.GetAttributeValue("onclick");
             Assert.Equal("w.aspx?x=1", HtmlParseBase.GetUrlParam(onclick.Substring(onclick.IndexOf("('") + 2)));
             Assert.Equal("p.aspx", HtmlParseBase.ClearUrlParam(a.GetAttributeValue("href")));
@@ -55,7 +50,7 @@ namespace System.SOLLAVEX.HTML.Tests
         [Fact]
         public void CleansTextStrings()
         {
-            HtmlNode a = HtmlParseBase.FindByTag(Load("<a title=\"\tSay &quot;hi&quot;&nbsp;now\r\n\">x</a>"), "a");
+            HtmlNode a = HtmlParseBase.FindByTag(ParserTests.Load("<a title=\"\tSay &quot;hi&quot;&nbsp;now\r\n\">x</a>"), "a");
             Assert.Equal("Say \"hi\" now", HtmlParseBase.ConvertString(a.GetAttributeValue("title")));
             Assert.Equal("acd", HtmlParseBase.ClearHTML(" a<b>c</b><br/>d "));
             Assert.Equal("a", HtmlParseBase.ClearHTML("a<b"));
@@ -66,7 +61,7 @@ namespace System.SOLLAVEX.HTML.Tests
         [Fact]
         public void CollectsFormInputsAsParameters()
         {
-            HtmlNode root = Load("<div><input name=outside value=1><form id=f><input name=a value=x><input value=noname><input name=a value=y><input name=e></form></div>");
+            HtmlNode root = ParserTests.Load("<div><input name=outside value=1><form id=f><input name=a value=x><input value=noname><input name=a value=y><input name=e></form></div>");
             HtmlNode form = HtmlParseBase.FindByTag(root, "form");
             Hashtable ht = HtmlParseBase.GetForm(form);
             List<string> pairs = new List<string>(HtmlParseBase.ConvertParams(ht).Split('&'));
@@ -78,7 +73,7 @@ namespace System.SOLLAVEX.HTML.Tests
         [Fact]
         public void GetFormFallsBackToDocumentWhenFormHasNoParent()
         {
-            HtmlNode root = Load("<input name=top value=1><div><form><input name=in value=2></form></div>");
+            HtmlNode root = ParserTests.Load("<input name=top value=1><div><form><input name=in value=2></form></div>");
             HtmlNode form = HtmlParseBase.FindByTag(root, "form");
             form.Remove();
             Assert.Equal("top=1", HtmlParseBase.ConvertParams(HtmlParseBase.GetForm(form)));
@@ -87,7 +82,7 @@ namespace System.SOLLAVEX.HTML.Tests
         [Fact]
         public void StripsHiddenPartsCommentsScriptsAndStyles()
         {
-            HtmlNode root = Load("<div id=r><p style=\"color:red;DISPLAY:NONE\">hidden<script>s</script><b style=display:none>b</b></p><!-- c --><style>x{}</style><script>y()</script><p style=\"display: none\">shown</p> text</div>");
+            HtmlNode root = ParserTests.Load("<div id=r><p style=\"color:red;DISPLAY:NONE\">hidden<script>s</script><b style=display:none>b</b></p><!-- c --><style>x{}</style><script>y()</script><p style=\"display: none\">shown</p> text</div>");
             HtmlNode div = HtmlParseBase.FindByID(root, "r");
             HtmlParseBase.ClearNodeHTML(ref div);
             Assert.Equal("shown text", div.InnerText);
@@ -98,7 +93,7 @@ namespace System.SOLLAVEX.HTML.Tests
         [Fact]
         public void ReadsNodeTextAndClass()
         {
-            HtmlNode p = HtmlParseBase.FindByTag(Load("<p class=\"Big\tBtn\">\n  Hello\t&nbsp; <b>big</b>   world\r\n</p>"), "p");
+            HtmlNode p = HtmlParseBase.FindByTag(ParserTests.Load("<p class=\"Big\tBtn\">\n  Hello\t&nbsp; <b>big</b>   world\r\n</p>"), "p");
             Assert.Equal("Hello big world", HtmlParseBase.GetInnerText(p));
             Assert.Equal(" big btn ", HtmlParseBase.GetClassName(p));
             Assert.Equal("  ", HtmlParseBase.GetClassName(HtmlParseBase.FindByTag(p, "b")));
@@ -109,7 +104,7 @@ namespace System.SOLLAVEX.HTML.Tests
         [Fact]
         public void FindsFirstDescendantByIdTagClassOrAttribute()
         {
-            HtmlNode root = Load("<div id=Main><a href=x.htm data-role=\" Nav-Link \" class=\"big btn\">1</a><span class=\"btn-x\">2</span><span class=\"BTN\">3</span></div>");
+            HtmlNode root = ParserTests.Load("<div id=Main><a href=x.htm data-role=\" Nav-Link \" class=\"big btn\">1</a><span class=\"btn-x\">2</span><span class=\"BTN\">3</span></div>");
             HtmlNode a = HtmlParseBase.FindByTag(root, "a");
             Assert.Equal("div", HtmlParseBase.FindByID(root, "MAIN").Name);
             Assert.Equal("div", HtmlParseBase.FindByTag(root, "").Name);
@@ -127,7 +122,7 @@ namespace System.SOLLAVEX.HTML.Tests
         [Fact]
         public void FindsFirstDescendantByText()
         {
-            HtmlNode root = Load("<div class=card><p class=t>Price: 10</p><p class=t> SALE </p></div>");
+            HtmlNode root = ParserTests.Load("<div class=card><p class=t>Price: 10</p><p class=t> SALE </p></div>");
             Assert.Equal("div", HtmlParseBase.FindByContainTag(root, "Price", "").Name);
             Assert.Equal("p", HtmlParseBase.FindByContainTag(root, "Price", "p").Name);
             Assert.Null(HtmlParseBase.FindByContainTag(root, "price", ""));

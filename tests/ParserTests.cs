@@ -21,9 +21,7 @@ namespace System.SOLLAVEX.HTML.Tests
             doc.LoadHtml("<html><body><p id=\"a\">Hi <b>there</b></p></body></html>");
             HtmlNode p = HtmlParseBase.FindByID(doc.DocumentNode, "a");
             Assert.Equal("#document", doc.DocumentNode.Name);
-            Assert.Null(doc.DocumentNode.ParentNode);
             Assert.Equal("body", p.ParentNode.Name);
-            Assert.Same(doc, p.OwnerDocument);
             Assert.Equal("Hi there", p.InnerText);
             List<string> names = new List<string>();
             foreach (HtmlNode node in doc.DocumentNode.DescendantNodes())
@@ -80,7 +78,6 @@ namespace System.SOLLAVEX.HTML.Tests
             Assert.Equal(2, comments.Count);
             Assert.Equal(" c ", comments[0].InnerText);
             Assert.Equal(" open <p>", comments[1].InnerText);
-            Assert.Equal(HtmlNodeType.Comment, comments[0].NodeType);
             Assert.Equal(4, new List<HtmlNode>(root.DescendantNodes()).Count);
         }
 

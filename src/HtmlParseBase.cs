@@ -16,8 +16,7 @@ namespace System.SOLLAVEX.HTML
         /// </summary>
         public static string GetUrlParam(string url)
         {
-            string newurl = url;
-            newurl = newurl.Trim();
+            string newurl = url.Trim();
             if (newurl.StartsWith("="))
             {
                 newurl = newurl.Substring(1);
@@ -59,11 +58,11 @@ namespace System.SOLLAVEX.HTML
             p = uu.IndexOf('=');
             
             // An '=' within the first ten characters is treated as the name/value separator and
-            // everything up to it is dropped. Input with no '=' gets -1 here, so IndexOf + 1 keeps
+            // everything up to it is dropped. Input with no '=' gets -1 here, so p + 1 keeps
             // the whole string.
             if (p < 10)
             {
-                uu = uu.Substring(uu.IndexOf('=') + 1);
+                uu = uu.Substring(p + 1);
             }
 
             char dot = '\'';
@@ -262,9 +261,8 @@ namespace System.SOLLAVEX.HTML
             str = str.Replace("\n", "").Replace("\r", "").Replace("\t", "").Trim();
 
             string newstr = "";
-            char[] charr = str.ToCharArray();
             int spacecount = 0;
-            foreach (char c in charr)
+            foreach (char c in str)
             {
                 if (c == ' ')
                 {
@@ -278,7 +276,7 @@ namespace System.SOLLAVEX.HTML
                 // character.
                 if (spacecount < 2)
                 {
-                    newstr = newstr + c.ToString();
+                    newstr = newstr + c;
                 }
             }
             return newstr;
@@ -306,29 +304,27 @@ namespace System.SOLLAVEX.HTML
 
             int p;
 
-            string sg = str;
-
-            p = sg.IndexOf('?');
+            p = str.IndexOf('?');
             if (p > -1)
             {
-                sg = sg.Substring(0, p);
+                str = str.Substring(0, p);
             }
 
-            p = sg.IndexOf('#');
+            p = str.IndexOf('#');
             if (p > -1)
             {
-                sg = sg.Substring(0, p);
+                str = str.Substring(0, p);
             }
 
-            p = sg.IndexOf('&');
+            p = str.IndexOf('&');
             if (p > -1)
             {
-                sg = sg.Substring(0, p);
+                str = str.Substring(0, p);
             }
 
 
 
-            return sg;
+            return str;
         }
 
         /// <summary>
@@ -342,28 +338,26 @@ namespace System.SOLLAVEX.HTML
                 return "";
             }
 
-            string s = str;
-
             string news = "";
 
-            int p = 0;
+            int p;
             while (true)
             {
-                p = s.IndexOf('<');
+                p = str.IndexOf('<');
                 if (p == -1)
                 {
-                    news += s;
+                    news += str;
                     break;
                 }
-                news += s.Substring(0, p);
-                s = s.Substring(p);
-                p = s.IndexOf('>');
+                news += str.Substring(0, p);
+                str = str.Substring(p);
+                p = str.IndexOf('>');
                 if (p == -1)
                 {
                     break;
                 }
 
-                s = s.Substring(p + 1);
+                str = str.Substring(p + 1);
 
             }
 

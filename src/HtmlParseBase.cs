@@ -54,20 +54,20 @@ namespace System.SOLLAVEX.HTML
         public static string GetDotValue(string html)
         {
             int p;
-            string uu = html;
-            p = uu.IndexOf('=');
+            string value = html;
+            p = value.IndexOf('=');
             
             // An '=' within the first ten characters is treated as the name/value separator and
             // everything up to it is dropped. Input with no '=' gets -1 here, so p + 1 keeps
             // the whole string.
             if (p < 10)
             {
-                uu = uu.Substring(p + 1);
+                value = value.Substring(p + 1);
             }
 
-            char dot = '\'';
-            p = uu.IndexOf('\'');
-            int p2 = uu.IndexOf('"');
+            char delimiter = '\'';
+            p = value.IndexOf('\'');
+            int p2 = value.IndexOf('"');
 
             // A quote more than ten characters in is assumed to belong to later markup, not to
             // this value, so it is ignored.
@@ -84,27 +84,27 @@ namespace System.SOLLAVEX.HTML
             // quotes are present, the one that appears first wins.
             if (p == -1 && p2 == -1)
             {
-                dot = '>';
+                delimiter = '>';
             }
             else if (p == -1)
             {
-                dot = '"';
+                delimiter = '"';
             }
             else if (p2 == -1)
             {
-                dot = '\'';
+                delimiter = '\'';
             }
             else if (p > p2)
             {
-                dot = '"';
+                delimiter = '"';
             }
 
-            if (dot == '>')
+            if (delimiter == '>')
             {
-                p = uu.IndexOf('>');
+                p = value.IndexOf('>');
                 if (p > -1)
                 {
-                    uu = uu.Substring(0, p).Trim();
+                    value = value.Substring(0, p).Trim();
                 }
             }
             else
@@ -113,16 +113,16 @@ namespace System.SOLLAVEX.HTML
 
                 // Skip past the opening quote; when no closing quote follows, the rest of the
                 // string is returned.
-                uu = uu.Substring(uu.IndexOf(dot) + 1);
+                value = value.Substring(value.IndexOf(delimiter) + 1);
 
-                p = uu.IndexOf(dot);
+                p = value.IndexOf(delimiter);
                 if (p > -1)
                 {
-                    uu = uu.Substring(0, p);
+                    value = value.Substring(0, p);
                 }
             }
 
-            return uu;
+            return value;
 
         }
 
